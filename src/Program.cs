@@ -233,8 +233,7 @@ namespace BucketAndSpade {
             SafeDeleteFile(FileManifest);
             // The final name comes from the assembly's base name, with "#" replaced by "Sharp".
             // For example, "My#Lib.dll" becomes "MySharpLib.chm" in the output directory.
-            // File.Move throws if that file already exists. In that case the message is printed
-            // and test.chm is then removed along with Output.
+            // A help file left there by an earlier run is replaced.
             SafeMove(Path.Combine(OutputDirectory, Path.Combine("Output", "test.chm")), Path.Combine(OutputDirectory, Path.GetFileNameWithoutExtension(strLibrary).Replace("#","Sharp") + ".chm"));
  
             // The Output folder is deleted only after the move, so the compiled file is saved
@@ -284,7 +283,10 @@ namespace BucketAndSpade {
         /// <param name="destination"></param>
         static void SafeMove(string source, string destination) {
             try {
-                File.Move(source, destination);
+                // File.Move can't replace an existing file, so the source is copied over it and
+                // then deleted. A missing source leaves the destination as it was.
+                File.Copy(source, destination, true);
+                File.Delete(source);
             }
             catch(Exception ex) {
                 Console.WriteLine("Couldn't move file: " + ex.Message);

@@ -99,6 +99,7 @@ namespace BucketAndSpade.Tests {
         public void DocumentsAnAssemblyIntoAHelpFileBesideIt() {
             string dll = Library("My#Lib");
             string lib = Path.GetDirectoryName(dll);
+            File.WriteAllText(Path.Combine(lib, "MySharpLib.chm"), "help file from an earlier run");
             Assert.EndsWith("Done!\n", Run(dll));
             Assert.Equal(new[] { "My#Lib.dll", "My#Lib.xml", "MySharpLib.chm" }, Files(lib));
             string chm = Path.Combine(lib, "MySharpLib.chm");
