@@ -184,10 +184,10 @@ namespace BucketAndSpade {
  
             // The help project, contents and index are all named test.* inside Output. hhc
             // therefore produces Output\test.chm, which is renamed later.
-            string FileHmtlHelpProject = Path.Combine(OutputDirectory, Path.Combine("Output", "test.hhp"));
+            string FileHtmlHelpProject = Path.Combine(OutputDirectory, Path.Combine("Output", "test.hhp"));
             if(!XslTransform(
                 XmlExtraApi,
-                FileHmtlHelpProject,
+                FileHtmlHelpProject,
                 Path.Combine(BucketAndSpade.Properties.Settings.Default.SandcastlePath, @"ProductionTransforms\ReflectionToChmProject.xsl")
             )) return;
  
@@ -222,9 +222,9 @@ namespace BucketAndSpade {
  
             Console.WriteLine("Compiling HTML Help...");
             // The compiler's exit code is not examined, so cleanup and the rename always follow.
-            ExecuteCommandLineTool(HtmlCompilerPath, String.Format("\"{0}\"", FileHmtlHelpProject));
+            ExecuteCommandLineTool(HtmlCompilerPath, String.Format("\"{0}\"", FileHtmlHelpProject));
  
-            SafeDeleteFile(FileHmtlHelpProject);
+            SafeDeleteFile(FileHtmlHelpProject);
             SafeDeleteFile(FileContentsHHC);
             SafeDeleteFile(FileHtmlHelpIndex);
             SafeDeleteFile(XmlMerged);
