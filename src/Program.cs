@@ -387,8 +387,8 @@ namespace BucketAndSpade {
                     }
                 };
  
-                p.OutputDataReceived += new DataReceivedEventHandler(OutputHandler);
-                p.ErrorDataReceived += new DataReceivedEventHandler(OutputHandler);
+                p.OutputDataReceived += OutputHandler;
+                p.ErrorDataReceived += OutputHandler;
  
                 p.Start();
                 // Both asynchronous reads must start before WaitForExit. If nothing drains the
