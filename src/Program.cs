@@ -373,13 +373,13 @@ namespace BucketAndSpade {
                 // prints as an empty line.
                 DataReceivedEventHandler OutputHandler = delegate(object sender, DataReceivedEventArgs e) {
                     // Outside verbose mode only warnings and errors are shown.
-                    string Prefix = (e.Data ?? "").ToLowerInvariant();
+                    string LowerCaseLine = (e.Data ?? "").ToLowerInvariant();
  
                     // The prefix match ignores case, so "WARN:" and "Error:" also pass. Lines that
                     // only contain these words further in are not shown.
                     if(!Verbose && e.Data != null &&
-                            (Prefix.StartsWith("warn:") ||
-                            Prefix.StartsWith("error:"))) {
+                            (LowerCaseLine.StartsWith("warn:") ||
+                            LowerCaseLine.StartsWith("error:"))) {
                         Console.WriteLine(e.Data);
                     }
                     else if(Verbose) {
