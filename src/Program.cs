@@ -123,7 +123,7 @@ namespace BucketAndSpade {
  
             Console.WriteLine("Creating Output Directory Structure...");
  
-            // Some of the Process execution operations fail if this isn't the currect directory,
+            // Some of the Process execution operations fail if this isn't the current directory,
             // no idea what that's all about. :/
             Directory.SetCurrentDirectory(OutputDirectory);
  
@@ -336,10 +336,10 @@ namespace BucketAndSpade {
         }
  
         /// <summary>
-        /// Executes a command line tool sets the working directory
+        /// Executes a command line tool and sets the working directory
         /// to the EXE's working directory.
         /// </summary>
-        /// <param name="path">The path to the programe.</param>
+        /// <param name="path">The path to the program.</param>
         /// <param name="arguments">The command line args to pass it.</param>
         static int ExecuteCommandLineTool(string path, string arguments) {
             // This overload runs the tool from its own install folder. The three-argument form
@@ -351,7 +351,7 @@ namespace BucketAndSpade {
         /// <summary>
         /// Executes a command line tool.
         /// </summary>
-        /// <param name="path">The path to the programe.</param>
+        /// <param name="path">The path to the program.</param>
         /// <param name="arguments">The command line args to pass it.</param>
         /// <param name="setWorkingDirectory">Whether or not the working directory
         /// should be changed to the exe's root.</param>
